@@ -26,6 +26,7 @@ public class ColorPicker : MonoBehaviour
         }
 
         int selectedPaint = PlayerPrefs.GetInt("PlayerPaint", -1);
+        selectedItem = selectedPaint;
 
         if (selectedPaint == -1)
         {
@@ -47,8 +48,7 @@ public class ColorPicker : MonoBehaviour
 
     public void PaintTank(int selectedColor)
     {
-        // Tapping the selected paint again reverts to the default colour. selectedItem starts at
-        // 0, not the saved value, so the first tap on paint 0 counts as a deselect.
+        // Tapping the selected paint again reverts to the default colour.
         if(selectedColor == selectedItem)
         {
             GameManager.instance.SetDefaultColor();

@@ -54,8 +54,7 @@ public class Crate : MonoBehaviour
         // ActvateDust.
         transform.DOMoveY(2.89f, 0.4f).OnComplete(ActvateDust).SetEase(Ease.InQuart);
 
-        // Starts the vanish timer; a pickup cancels it only by disabling the object through
-        // DestroyCrate.
+        // Starts the vanish timer; a pickup cancels it.
         Invoke("ScaleCrate", secondsToVanish);
 
         cratesArray[tempInt].SetActive(true);
@@ -108,7 +107,7 @@ public class Crate : MonoBehaviour
 
         if (obj.tag == "Tanks")
         {
-            CancelInvoke("DestroyCrate");
+            CancelInvoke("ScaleCrate");
 
             _rigbody.isKinematic = true;
             _boxcollider.isTrigger = true;
