@@ -11,7 +11,7 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
-    /// <summary>The host's entry point (not a Unity API): plays frames and clears the scene.</summary>
+    /// <summary>The host's entry point (not a Unity API): plays frames, clears the scene and reseeds Random.</summary>
     public static class Engine
     {
         internal static List<GameObject> objects = new List<GameObject>();
@@ -63,6 +63,7 @@ namespace UnityEngine
             doomed.Clear();
             calls.Clear();
             frame = 0;
+            Random.InitState(0);
         }
 
         static void Each(Action<Component> action)
