@@ -104,6 +104,7 @@ public class CrateRules : Scene
         PlayerTank player = new GameObject("Player").AddComponent<PlayerTank>();
         player.tag = "Tanks";
         player.upgradeLevel = 2;
+        player.shieldTime = 5;
         BotTank bot = Bot(hard, 0);
         Crate crate = Arena.PowerCrate(Vector3.zero);
         void Pick(Crate.CrateType type)
