@@ -23,9 +23,11 @@ public class TankPrefs : MonoBehaviour
     {
         kills++;
 
-        if (GetComponentInChildren<PlayerTank>())
+        PlayerTank playerTank = GetComponentInChildren<PlayerTank>();
+
+        if (playerTank)
         {
-            GetComponentInChildren<PlayerTank>().UpgradeTank(killedTankLevel);
+            playerTank.UpgradeTank(killedTankLevel);
         }
         else
         {

@@ -200,12 +200,7 @@ namespace UnityEngine
                 {
                     return;
                 }
-                if (!c.awoken)
-                {
-                    c.awoken = true;
-                    c.Send("Awake");
-                }
-                c.Send("OnEnable");
+                c.Enable();
             }
             foreach (Transform child in transform.children.ToArray())
             {
@@ -268,9 +263,7 @@ namespace UnityEngine
             components.Add(c);
             if (activeInHierarchy)
             {
-                c.awoken = true;
-                c.Send("Awake");
-                c.Send("OnEnable");
+                c.Enable();
             }
             return c;
         }
@@ -329,6 +322,17 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+
+        /// <summary>Awake the first time, then OnEnable.</summary>
+        internal void Enable()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                Send("Awake");
+            }
+            Send("OnEnable");
+        }
 
         internal Component CopyTo(GameObject owner)
         {
