@@ -618,8 +618,8 @@ public class BotTank : MonoBehaviour
     #region Health Manager
 
 	/// <summary>
-	/// Damage is ignored only when the shield is up and a killer tank was given; damage with a null
-	/// source (ApplDamageAfterTime) goes through the shield.
+	/// Damage is ignored when the tank is dead, or when the shield is up and a killer tank was given;
+	/// damage with a null source (ApplDamageAfterTime) goes through the shield.
 	/// </summary>
 	public void ApplyDamage (int damage, TankPrefs tankKillParent)
     {
@@ -627,7 +627,7 @@ public class BotTank : MonoBehaviour
         {
 
         }
-        else
+        else if (health > 0)
         {
             health -= damage;
             tankHealthFill.fillAmount = health / 100f;

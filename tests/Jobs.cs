@@ -91,6 +91,7 @@ public class Jobs : Scene
             Assert.False(shell.gameObject.activeSelf);
             Assert.Equal(1 - shot * 0.25f, target.tankHealthFill.fillAmount);
         }
+        target.ApplyDamage(25, shooter.tankPrefs);
         Assert.Equal("DeadTank", target.tag);
         Assert.Equal(15, target.gameObject.layer);
         Assert.Null(target.tankPrefs.GetComponentInChildren<ShellActivator>());
