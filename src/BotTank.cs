@@ -161,7 +161,7 @@ public class BotTank : MonoBehaviour
 
         for (int i = 0; i < shellPoolerAmount; i++)
         {
-            GameObject obj = (GameObject)Instantiate(shell);
+            GameObject obj = Instantiate(shell);
             obj.SetActive(false);
             // Shells are parented to tankPrefs, not this tank, so they survive the Destroy in
             // Death.
