@@ -33,7 +33,7 @@ public class Crate : MonoBehaviour
 
     Rigidbody _rigbody;
 
-    int tempInt;
+    int crateIndex;
 
     private void OnEnable()
     {
@@ -46,9 +46,9 @@ public class Crate : MonoBehaviour
 
         // Range(0,3) gives 0-2 and maps to the three CrateType values, and also indexes
         // cratesArray, so the array order must match the enum.
-        tempInt = UnityEngine.Random.Range(0, 3);
+        crateIndex = UnityEngine.Random.Range(0, 3);
 
-        selectedCrate = (CrateType)tempInt;
+        selectedCrate = (CrateType)crateIndex;
 
         // Falls to y=2.89 while still a kinematic trigger; physics and collision only switch on in
         // ActvateDust.
@@ -57,7 +57,7 @@ public class Crate : MonoBehaviour
         // Starts the vanish timer; a pickup cancels it.
         Invoke("ScaleCrate", secondsToVanish);
 
-        cratesArray[tempInt].SetActive(true);
+        cratesArray[crateIndex].SetActive(true);
 
         _rigbody = GetComponent<Rigidbody>();
 
@@ -89,8 +89,8 @@ public class Crate : MonoBehaviour
     void DestroyCrate()
     {
         CrateDust.SetActive(false);
-        // Assumes child index tempInt is the same object as cratesArray[tempInt].
-        transform.GetChild(tempInt).gameObject.SetActive(false);
+        // Assumes child index crateIndex is the same object as cratesArray[crateIndex].
+        transform.GetChild(crateIndex).gameObject.SetActive(false);
         miniMap.SetActive(false);
         crateParticles.SetActive(false);
         gameObject.SetActive(false);
